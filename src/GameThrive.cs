@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// Empty subclass so existing GameThrive references still compile, with a warning that points to
+/// OneSignal.
+/// </summary>
+[Obsolete("GameThive is now called OneSignal. Please rename places where you use GameThrive to OneSignal including your AndroidManifest.xml if your app is for Android.")]
+public class GameThrive : OneSignal {
+    
+}
