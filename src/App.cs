@@ -64,6 +64,7 @@ public class App : MonoBehaviour
          * push notification service initialisation after UiManager intialisation 
          */
         PushNotificationHandler.Instance.Init ();
+        HouseAd.Initialize ();
        
     }
 

@@ -326,10 +326,10 @@ public class FBActionHandler : MonoBehaviour
 
     public bool isFightAvailable()
     {
-        Debug.Log("user rank " + userRank);
+        Debug.Log("user rank " + FBPlayerData.userRank);
         // Rank 1 is the top of the list, so fighting needs a logged-in player with at least one
         // friend ranked above.
-        return FB.IsLoggedIn && userRank > 1;
+        return FB.IsLoggedIn && FBPlayerData.userRank > 1;
     }
 
     public void ShowFightUI(bool value)
@@ -381,7 +381,7 @@ public class FBActionHandler : MonoBehaviour
     public void RepositionFriendList()
     {
         float adjusted = (float)(userCount - 1) / 2;
-        float value = (adjusted - (userRank - 1)) * 246f * 2;
+        float value = (adjusted - (FBPlayerData.userRank - 1)) * 246f * 2;
 
         FBUI.Instance.container.transform.localPosition = new Vector3(value, FBUI.Instance.container.transform.localPosition.y, 0);
     }

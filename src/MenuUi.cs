@@ -250,15 +250,15 @@ public class MenuUi : UiView
 	{
 		if(UiManager.eligibleForClick)
 		{
-			// Music follows the mode before the toggle; the button sound plays after the toggle,
-			// so it uses the new mode.
+			// Music follows the new mode: turning sound on plays it, turning it off stops it. The
+			// button sound plays after the toggle, so it uses the new mode too.
 			if(SoundManager.soundMode == SoundMode.Off)
 			{
-				bgSound.Stop();
+				bgSound.Play();
 			}
 			else
 			{
-				bgSound.Play();
+				bgSound.Stop();
 			}
 			
 			UiManager.eligibleForClick = false;

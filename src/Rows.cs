@@ -23,6 +23,7 @@ public class Rows : MonoBehaviour {
 	public void CreateRows() {
 
 		RemoveRows();
+		body = GetComponent<Rigidbody2D>();
 		// Row spacing uses the size of this sprite, found by a fixed child path in the first
 		// template cell.
 		SpriteRenderer spriteRenderer = defaultRow.cells[0].transform.GetChild(1).transform.GetChild(0).GetComponent<SpriteRenderer>();

@@ -1,0 +1,10 @@
+namespace UnityApp.Foundation
+{
+    public static class AnalyticsManager
+    {
+        public static void Report(string eventName)
+        {
+            AnalyticsService.LogEvent(eventName);
+        }
+    }
+}
