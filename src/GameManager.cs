@@ -34,11 +34,6 @@ public static class GameManager
 	private static bool isPaused;
 	private static bool isRowReady;
 
-	static GameManager()
-	{
-		RowManager.OnReadyRow += OnReadyRow;
-	}
-
 	public static void SetMode(Mode value)
 	{
 		mode = value;
@@ -206,6 +201,8 @@ public static class GameManager
 		UiManager.eligibleForClick = false;
 		isRowReady = false;
 		Gameplay.hud.progressBar.Fill(1);
+		RowManager.OnReadyRow -= OnReadyRow;
+		RowManager.OnReadyRow += OnReadyRow;
 		FixedRow.SelectRandomCell();
 		RowManager.SelectRandomRows(FixedRow.currentSelectedCell, ScoreManager.GetCurrentScore(), ScoreManager.GetBestScore());
 	}

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public static class BillingStore
 {
 	static bool answersPaid;
-	static readonly List<string> purchased = new List<string>();
+	static List<string> purchased = new List<string>();
 
 	/// <summary>For tests only: makes the store answer paid.</summary>
 	public static void AnswerPaidForTest(bool paid)

@@ -61,18 +61,9 @@ namespace Facebook.Unity
 		public static bool loginFails;
 		public static bool requestsFail;
 		/// <summary>Friends who play (id, name, score); none unless a test adds some.</summary>
-		public static readonly List<(string id, string name, int score)> friends = new List<(string, string, int)>();
-		public static readonly List<(string id, string name)> invitableFriends = new List<(string, string)>();
+		public static List<(string id, string name, int score)> friends = new List<(string, string, int)>();
+		public static List<(string id, string name)> invitableFriends = new List<(string, string)>();
 		public static int? playerScore;
-
-		public static void Reset()
-		{
-			loginFails = requestsFail = false;
-			friends.Clear();
-			invitableFriends.Clear();
-			playerScore = null;
-			AccessToken.CurrentAccessToken = null;
-		}
 
 		internal static string Data(IEnumerable<object> items)
 		{

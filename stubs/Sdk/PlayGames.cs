@@ -9,7 +9,7 @@ namespace GooglePlayGames
 {
 	public class PlayGamesPlatform : ISocialPlatform, ILocalUser
 	{
-		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
+		public static PlayGamesPlatform Instance { get; private set; } = new PlayGamesPlatform();
 		/// <summary>Set by a test to make sign-in fail.</summary>
 		public static bool signInFails;
 		public readonly Dictionary<string, long> scores = new Dictionary<string, long>();

@@ -24,7 +24,7 @@ namespace UnityEngine
             GameObject.Find(d[0])?.SendMessage(positive ? d[4] : d[6]);
         }
 
-        public static void Reset() { granted.Clear(); dialog = null; }
+        internal static void Reset() { granted.Clear(); dialog = null; denyPermissions = false; }
     }
 
     public class AndroidJavaObject : IDisposable

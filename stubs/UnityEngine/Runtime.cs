@@ -316,6 +316,9 @@ namespace UnityEngine
             Input.Clear();
             Application.Reset();
             PlayerPrefs.Reload();
+            Resources.Clear();
+            AndroidDevice.Reset();
+            Social.Active = null;
         }
 
         /// <summary>Takes an object out of the scene, as a prefab asset that Instantiate copies.</summary>

@@ -295,6 +295,8 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
+        internal static void Clear() { loaded.Clear(); }
+
         public static Object Load(string path)
         {
             if (loaded.TryGetValue(path, out var cached)) return cached;
