@@ -20,7 +20,8 @@ public class GameplayTests : GameTest
         Assert.DoesNotContain("(tapped)", screen);
         Tap(WrongCell());
         Assert.True(GameManager.isEnd);
-        Assert.Contains(RightCells()[0].transform.localScale.x, new[] { 1.1f, 1f });
+        Run("wait 0.2");
+        Assert.All(RightCells(), c => Assert.True(c.transform.localScale.x > 1.05f));
         screen = Run("wait 3");
         Assert.Contains("== Menu ==", screen);
         Assert.Contains("Score: 1", screen);
