@@ -420,6 +420,7 @@ namespace UnityEngine
                 comp.gameObject.components.RemoveAll(c => ReferenceEquals(c, comp));
                 return;
             }
+            if (!(obj is GameObject) && !(obj is Transform)) { obj.destroyed = true; return; }
             GameObject go = obj is Transform t ? t.gameObject : (GameObject)obj;
             if (go.activeInHierarchy) Activate(go, true, false);
             foreach (var g in Tree(go).ToList())
