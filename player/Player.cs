@@ -91,6 +91,11 @@ public static class Player
                 s.AppendLine("  cell " + cell.cellInfo.sprite.name + " at " + (int)p.x + " " + (int)p.y + (cell.used ? " (tapped)" : ""));
             }
         }
+        foreach (var hand in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.name == "Hand"))
+        {
+            Vector3 p = Camera.main.WorldToScreenPoint(hand.transform.position);
+            s.AppendLine("  hint at " + (int)p.x + " " + (int)p.y);
+        }
         var music = GameObject.Find("Music");
         if (music != null) s.AppendLine("music: " + (music.GetComponent<AudioSource>().isPlaying ? "on" : "off"));
         s.AppendLine("buttons: " + string.Join(" ", Buttons().Select(b => b.name).Distinct()) + (AndroidDevice.dialog != null ? " android-positive android-negative" : ""));
