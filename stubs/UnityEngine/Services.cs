@@ -176,7 +176,7 @@ namespace UnityEngine
             var chain = new List<Type>();
             for (Type t = type; t != null && t != typeof(object) && t.Assembly != typeof(Object).Assembly; t = t.BaseType) chain.Insert(0, t);
             return chain.SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                .Where(IsSerialized).Where(f => !typeof(Object).IsAssignableFrom(f.FieldType) && !typeof(Delegate).IsAssignableFrom(f.FieldType));
+                .Where(IsSerialized).Where(f => !typeof(Delegate).IsAssignableFrom(f.FieldType));
         }
     }
 
@@ -258,6 +258,8 @@ namespace UnityEngine
         static object ReadValue(JsonElement v, Type t, object current)
         {
             if (t == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.ToString();
+            // An asset's reference to another asset is written as its Resources path.
+            if (typeof(Object).IsAssignableFrom(t)) return v.ValueKind == JsonValueKind.String ? Resources.Load(v.GetString()) : current;
             if (t == typeof(bool)) return v.ValueKind == JsonValueKind.True || (v.ValueKind == JsonValueKind.Number && v.GetDouble() != 0);
             if (t.IsEnum) return Enum.ToObject(t, v.GetInt64());
             if (t.IsPrimitive) return Convert.ChangeType(v.GetDouble(), t);
@@ -301,7 +303,7 @@ namespace UnityEngine
         {
             if (loaded.TryGetValue(path, out var cached)) return cached;
             foreach (string dir in Directory.GetDirectories(Application.dataPath, "Resources", SearchOption.AllDirectories))
-                foreach (string ext in new[] { ".json", ".txt", ".png", ".asset" })
+                foreach (string ext in new[] { ".json", ".txt", ".png", ".wav", ".asset" })
                 {
                     string file = Path.Combine(dir, path + ext);
                     if (File.Exists(file)) return loaded[path] = Read(file, ext);
@@ -317,6 +319,10 @@ namespace UnityEngine
                     var texture = new Texture2D(1, 1);
                     texture.LoadImage(File.ReadAllBytes(file));
                     return texture;
+                case ".wav":
+                    byte[] wav = File.ReadAllBytes(file);
+                    int channels = BitConverter.ToInt16(wav, 22), rate = BitConverter.ToInt32(wav, 24), bits = BitConverter.ToInt16(wav, 34);
+                    return AudioClip.Create(Path.GetFileNameWithoutExtension(file), (wav.Length - 44) / (channels * bits / 8), channels, rate, false);
                 case ".asset":
                     string json = File.ReadAllText(file);
                     string script;

@@ -38,6 +38,22 @@ public class FoundationTests : GameTest
     }
 
     [Fact]
+    public void TheButtonSoundCallsBackWhenItEndsAndAtOnceWhenSoundIsOff()
+    {
+        Start();
+        bool done = false;
+        SoundManager.Play(SoundName.Button, () => done = true);
+        Assert.False(done);
+        Run("wait 0.2");
+        Assert.True(done);
+
+        SoundManager.Toggle();
+        done = false;
+        SoundManager.Play(SoundName.Button, () => done = true);
+        Assert.True(done);
+    }
+
+    [Fact]
     public void SimpleJsonReadsAHouseAdDocument()
     {
         var node = JSON.Parse("{\"success\": true, \"games\": [ {\"buildId\": \"a\\\"b\\u00e9\", \"ios\": \"i\", \"android\": \"x\", "

@@ -10,7 +10,7 @@ public class ShareTests : GameTest
     public void SharingFromTheMenuAndTheStatisticsCarriesTheTextAndTheScreenshot()
     {
         Start();
-        string output = Run("press settings", "wait 0.5", "press share", "wait 0.5");
+        string output = Run("press settings", "wait 0.5", "press share", "wait 1");
         Assert.Matches(@"\[android share\] Find the symbol! \| Download this amazing game! \| image [1-9][0-9]* bytes", output);
         Assert.True(UiManager.eligibleForClick);
 
@@ -25,7 +25,7 @@ public class ShareTests : GameTest
     {
         Start();
         AndroidDevice.denyPermissions = true;
-        string output = Run("press settings", "wait 0.5", "press share", "wait 0.1");
+        string output = Run("press settings", "wait 0.5", "press share", "wait 0.2");
         Assert.Contains("[android dialog] Access Permission: Sharing the screenshot needs permission to write to storage. [Accept] [Share Anyway]", output);
         Assert.True(UiManager.eligibleForClick);
         Assert.Contains("[android dialog] Access Permission", Run("press android-positive"));
@@ -38,8 +38,8 @@ public class ShareTests : GameTest
     {
         Start();
         Run("press settings", "wait 0.5");
-        Assert.Contains("[open url] https://play.example/store/apps/details?id=com.example.puzzle", Run("press rate"));
-        Assert.Contains("[open url] https://www.facebook.example/studio", Run("press fb-like"));
+        Assert.Contains("[open url] https://play.example/store/apps/details?id=com.example.puzzle", Run("press rate", "wait 0.2"));
+        Assert.Contains("[open url] https://www.facebook.example/studio", Run("press fb-like", "wait 0.2"));
     }
 }
 
@@ -70,7 +70,7 @@ public class FacebookTests : GameTest
     {
         Connect();
         Run("press fb-connect", "wait 1.5");
-        Assert.Contains("[facebook] share: Find the symbol! | I just managed a score of 0!", Run("press fb-share"));
+        Assert.Contains("[facebook] share: Find the symbol! | I just managed a score of 0!", Run("press fb-share", "wait 0.2"));
         Assert.Contains("app_non_users", Run("press fb-invite"));
         Assert.Contains("to 2 |", Run("press fb-challenge"));
         FacebookService.requestsFail = true;
@@ -103,14 +103,14 @@ public class StoreAndServiceTests : GameTest
     public void RemovingAdsStaysUnpaidUntilTheStoreAnswersPaid()
     {
         Start();
-        string screen = Run("press remove-ads");
+        string screen = Run("press remove-ads", "wait 0.2");
         Assert.Contains("[store] purchase com.ralvetro.findit.removead: unpaid", screen);
         Assert.Contains("remove-ads", screen);
         Assert.DoesNotContain("banner hidden", screen);
         Assert.Contains("[store] restore: nothing", Run("press settings", "wait 0.5", "press restore"));
 
         BillingStore.AnswerPaidForTest(true);
-        screen = Run("press remove-ads");
+        screen = Run("press remove-ads", "wait 0.2");
         Assert.Contains("[ads] banner hidden", screen);
         Assert.DoesNotContain("remove-ads", screen);
         Start();
@@ -163,9 +163,9 @@ public class StoreAndServiceTests : GameTest
         Start();
         Assert.True(Social.localUser.authenticated);
         Social.ReportScore(12, "leaderboard_best_score", null);
-        Assert.Contains("leaderboard_best_score: 12", Run("press leaderboard"));
+        Assert.Contains("leaderboard_best_score: 12", Run("press leaderboard", "wait 0.2"));
         PlayGamesPlatform.Instance.SignOut();
-        string output = Run("press achievements");
+        string output = Run("press achievements", "wait 0.2");
         Assert.Contains("[play games] sign-in succeeded", output);
         Assert.Contains("[play games] achievements: none", output);
 
