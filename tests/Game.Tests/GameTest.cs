@@ -22,7 +22,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-        Environment.SetEnvironmentVariable("http_proxy", null);
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
         Console.SetOut(output);
     }
 

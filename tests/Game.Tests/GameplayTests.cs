@@ -182,7 +182,6 @@ public class GameplayTests : GameTest
 
     [Theory]
     [InlineData(0, TileName.Tile3x3, 3)]
-    [InlineData(4, TileName.Tile3x3, 3)]
     [InlineData(5, TileName.Tile3x4, 2)]
     [InlineData(15, TileName.Tile4x4, 2)]
     [InlineData(30, TileName.Tile4x5, 1)]

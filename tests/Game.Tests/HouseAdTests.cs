@@ -88,7 +88,6 @@ public class HouseAdTests : GameTest
     [Fact]
     public void TheFeaturedAdFadesInOpensItsLinkAndFadesOut()
     {
-        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
         Start();
         string screen = Run("wait 121.5");
         Assert.Contains("featured ad open", screen);
