@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 [System.Serializable]
@@ -46,65 +45,5 @@ public class Cell : MonoBehaviour
 	public override int GetHashCode()
 	{
 		return base.GetHashCode();
-	}
-}
-
-public class Row : MonoBehaviour
-{
-	public List<Cell> cells;
-}
-
-/// <summary>
-/// The symbols and backgrounds cells are drawn from.
-/// </summary>
-public class CellInfoManager : MonoBehaviour
-{
-	public static CellInfoManager Instance;
-
-	public List<CellInfo> cellInfos;
-	public List<Sprite> cellSprites;
-	public Sprite markedSprite;
-
-	void Awake()
-	{
-		Instance = this;
-	}
-
-	public Sprite GetRandomCellSprite()
-	{
-		return cellSprites[Random.Range(0, cellSprites.Count)];
-	}
-
-	/// <summary>
-	/// Any symbol but the one given; with null, any symbol.
-	/// </summary>
-	public CellInfo GetRandomCellInfo(CellInfo except)
-	{
-		List<CellInfo> candidates = cellInfos.FindAll(c => except == null || c.cellNo != except.cellNo);
-		return candidates[Random.Range(0, candidates.Count)];
-	}
-}
-
-/// <summary>
-/// The fixed row at the top, showing the target of the round.
-/// </summary>
-public class FixedRow : MonoBehaviour
-{
-	public static Cell currentSelectedCell;
-
-	public Cell cell;
-
-	private static FixedRow self;
-
-	void Awake()
-	{
-		self = this;
-	}
-
-	public static void SelectRandomCell()
-	{
-		CellInfoManager manager = CellInfoManager.Instance;
-		self.cell.SetInfo(manager.GetRandomCellInfo(null), manager.GetRandomCellSprite());
-		currentSelectedCell = self.cell;
 	}
 }

@@ -1,0 +1,10 @@
+public enum InventoryItemGroupName
+{
+	RemoveAd
+}
+
+[System.Serializable]
+public class InventoryItem
+{
+	public string id;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The sounds SoundManager plays by name.
+/// </summary>
+public enum SoundName
+{
+	Button
+}
