@@ -1,5 +1,5 @@
-// The start: does Unity's part for the game. It loads the scene, runs frames, feeds the commands'
-// input and prints the screen.
+// Stand-in for Unity's player (not Unity itself): the start. It loads the scene, runs frames,
+// feeds the commands' input and prints the screen.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

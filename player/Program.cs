@@ -1,3 +1,4 @@
+// Stand-in for Unity's player (not Unity itself): reads the commands from standard input.
 using System;
 
 public static class Program

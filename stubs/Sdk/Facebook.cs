@@ -27,10 +27,7 @@ namespace Facebook.Unity
 		Texture2D Texture { get; }
 	}
 
-	public interface ILoginResult : IResult
-	{
-		AccessToken AccessToken { get; }
-	}
+	public interface ILoginResult : IResult { }
 
 	public interface IShareResult : IResult { }
 
@@ -49,7 +46,6 @@ namespace Facebook.Unity
 		public string RawResult { get; set; } = "{}";
 		public bool Cancelled { get; set; }
 		public Texture2D Texture { get; set; }
-		public AccessToken AccessToken { get { return AccessToken.CurrentAccessToken; } }
 		public IDictionary<string, object> ResultDictionary { get { return MiniJSON.Json.Deserialize(RawResult) as Dictionary<string, object>; } }
 	}
 

@@ -12,17 +12,11 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
-	public enum AdPosition { Top, Bottom }
+	public enum AdPosition { Bottom }
 
 	public class AdSize
 	{
 		public static readonly AdSize Banner = new AdSize();
-	}
-
-	public class Reward : EventArgs
-	{
-		public string Type;
-		public double Amount;
 	}
 
 	public class BannerView
@@ -53,8 +47,6 @@ namespace GoogleMobileAds.Api
 	{
 		public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
 		string adUnitId;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<Reward> OnAdRewarded;
 
 		public void LoadAd(AdRequest request, string adUnitId) { this.adUnitId = adUnitId; }
 		public bool IsLoaded() { return adUnitId != null; }
@@ -64,7 +56,6 @@ namespace GoogleMobileAds.Api
 			if (adUnitId == null) return;
 			Console.WriteLine("[ads] reward video shown: " + adUnitId);
 			adUnitId = null;
-			OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
 		}
 	}
 }

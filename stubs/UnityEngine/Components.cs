@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { RGB24, RGBA32, ARGB32 }
+    public enum TextureFormat { RGB24, RGBA32 }
     public enum TextureWrapMode { Repeat, Clamp, Mirror }
 
     public class Texture : Object
@@ -31,13 +31,7 @@ namespace UnityEngine
 
         void Resize(int w, int h) { width = w; height = h; pixels = new byte[w * h * 4]; }
 
-        public Color GetPixel(int x, int y)
-        {
-            int i = (y * width + x) * 4;
-            return new Color(pixels[i] / 255f, pixels[i + 1] / 255f, pixels[i + 2] / 255f, pixels[i + 3] / 255f);
-        }
-
-        public void SetPixel(int x, int y, Color c)
+        void SetPixel(int x, int y, Color c)
         {
             int i = (y * width + x) * 4;
             pixels[i] = (byte)(c.r * 255); pixels[i + 1] = (byte)(c.g * 255); pixels[i + 2] = (byte)(c.b * 255); pixels[i + 3] = (byte)(c.a * 255);
@@ -225,14 +219,12 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public float distance;
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public static class Physics2D
     {
-        public static Vector2 gravity = new Vector2(0, -9.81f);
+        static readonly Vector2 gravity = new Vector2(0, -9.81f);
 
         internal static void Step(float dt)
         {
@@ -257,7 +249,7 @@ namespace UnityEngine
                 float hx = Math.Abs(box.size.x * s.x) / 2, hy = Math.Abs(box.size.y * s.y) / 2;
                 float t0 = 0, t1 = float.MaxValue;
                 if (!Slab(origin.x, dir.x, c.x - hx, c.x + hx, ref t0, ref t1) || !Slab(origin.y, dir.y, c.y - hy, c.y + hy, ref t0, ref t1)) continue;
-                if (t0 < best.distance) best = new RaycastHit2D { collider = box, distance = t0, point = origin + dir * t0 };
+                if (t0 < best.distance) best = new RaycastHit2D { collider = box, distance = t0 };
             }
             return best.collider == null ? new RaycastHit2D() : best;
         }

@@ -45,7 +45,6 @@ namespace UnityEngine
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = Cloner.CloneTree(source, map);
             Cloner.CopyFields(map);
-            copy.transform.localPosition = source.transform.localPosition;
             Engine.Activate(copy, false, true);
             return (Object)map[original];
         }
@@ -77,8 +76,6 @@ namespace UnityEngine
         internal bool active = true;
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] componentTypes)
         {
             this.name = name;
@@ -104,8 +101,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-        public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
-        public T GetComponentInChildren<T>() { return (T)(object)Engine.Tree(this).SelectMany(g => g.components).FirstOrDefault(c => c is T); }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -141,11 +136,9 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -195,8 +188,6 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 eulers) { localRotation = Quaternion.Euler(localRotation.eulerAngles + eulers); }
-
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
     public class RectTransform : Transform
@@ -204,7 +195,6 @@ namespace UnityEngine
         public Vector2 anchoredPosition;
         public Vector2 anchorMin;
         public Vector2 anchorMax;
-        public Vector2 sizeDelta;
     }
 
     public class Behaviour : Component
@@ -222,8 +212,6 @@ namespace UnityEngine
                 if (awoken && gameObject.activeInHierarchy) Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
-
-        public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -237,10 +225,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-
-        public void StopAllCoroutines() { foreach (var c in Engine.coroutines.Where(c => c.owner == this)) c.done = true; }
-
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0); }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -251,10 +235,6 @@ namespace UnityEngine
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
 
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-
-        public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.owner == this && i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
@@ -473,9 +453,7 @@ namespace UnityEngine
         {
             MethodInfo m = Find(target.GetType(), method, args == null ? 0 : args.Length);
             if (m == null) return;
-            var parameters = m.GetParameters();
-            object[] values = parameters.Select((p, i) => args != null && i < args.Length && args[i] != null
-                ? (p.ParameterType.IsEnum || p.ParameterType.IsPrimitive ? Convert.ChangeType(args[i], p.ParameterType.IsEnum ? Enum.GetUnderlyingType(p.ParameterType) : p.ParameterType) : args[i])
+            object[] values = m.GetParameters().Select((p, i) => args != null && i < args.Length && args[i] != null ? args[i]
                 : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
             try { m.Invoke(target, values.Length == 0 ? null : values); }
             catch (TargetInvocationException e) { Log(e.InnerException); }

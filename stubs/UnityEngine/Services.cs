@@ -43,7 +43,7 @@ namespace UnityEngine
         public static int height { get { return 1920; } }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
     /// <summary>An orthographic camera centred on its position, mapping the whole screen.</summary>
     public class Camera : Behaviour
@@ -77,7 +77,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
     }
 
@@ -130,7 +129,7 @@ namespace UnityEngine
     /// <summary>Kept in prefs.json under persistentDataPath, written on every change.</summary>
     public static class PlayerPrefs
     {
-        class Store { public Dictionary<string, int> ints = new(); public Dictionary<string, float> floats = new(); public Dictionary<string, string> strings = new(); }
+        class Store { public Dictionary<string, int> ints = new(); public Dictionary<string, string> strings = new(); }
         static Store store;
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 
@@ -150,16 +149,12 @@ namespace UnityEngine
 
         static void Write() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Data, options)); }
 
-        public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
+        public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key); }
         public static int GetInt(string key, int defaultValue = 0) { return Data.ints.TryGetValue(key, out int v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { return Data.floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Data.strings.TryGetValue(key, out string v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Data.ints[key] = value; Write(); }
-        public static void SetFloat(string key, float value) { Data.floats[key] = value; Write(); }
         public static void SetString(string key, string value) { Data.strings[key] = value; Write(); }
-        public static void DeleteKey(string key) { Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key); Write(); }
         public static void DeleteAll() { store = new Store(); Write(); }
-        public static void Save() { Write(); }
     }
 
     public static class Serialization
@@ -286,7 +281,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
         public TextAsset(string text) { this.text = text; }
     }
 
@@ -294,8 +288,6 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
-
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
         internal static void Clear() { loaded.Clear(); }
 
@@ -338,9 +330,8 @@ namespace UnityEngine
     }
 
     /// <summary>A real HTTP GET, finished when constructed; honours the http_proxy setting.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
-        public string url { get; }
         public byte[] bytes { get; } = new byte[0];
         public string error { get; }
         public bool isDone { get { return true; } }
@@ -358,7 +349,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             var handler = new HttpClientHandler();
             string proxy = Environment.GetEnvironmentVariable("http_proxy");
             if (!string.IsNullOrEmpty(proxy)) handler.Proxy = new WebProxy(proxy);
@@ -376,7 +366,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public void Dispose() { }
     }
 }

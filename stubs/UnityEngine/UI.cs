@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     /// <summary>A call set up in the scene: copies of the scene point it at the copied target.</summary>
     [Serializable]
     public class PersistentCall
@@ -19,18 +17,14 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
-        List<UnityAction> listeners = new List<UnityAction>();
         List<PersistentCall> calls = new List<PersistentCall>();
-        public void AddListener(UnityAction call) { listeners.Add(call); }
         public void AddPersistentListener(Object target, string methodName, object argument = null)
         {
             calls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke()
         {
             foreach (var c in calls.ToArray()) if (c.target) Engine.Call(c.target, c.methodName, new[] { c.argument });
-            foreach (var l in listeners.ToArray()) l();
         }
     }
 }

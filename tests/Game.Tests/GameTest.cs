@@ -88,7 +88,7 @@ public abstract class GameTest : IDisposable
         return Run("wait 3");
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Console.SetOut(stdout);
         if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);

@@ -127,7 +127,7 @@ public class HouseAdTests : GameTest
         Assert.False(HouseAd.GetRandomFeaturedAd(new HouseAdInfo[0], out last));
     }
 
-    public new void Dispose()
+    public override void Dispose()
     {
         server?.Dispose();
         base.Dispose();

@@ -26,8 +26,6 @@ namespace SimpleJSON
 
 		public virtual void Add(string aKey, JSONNode aItem) { }
 
-		public virtual void Add(JSONNode aItem) { Add("", aItem); }
-
 		public virtual JSONNode Remove(string aKey) { return null; }
 
 		public virtual JSONNode Remove(int aIndex) { return null; }
@@ -61,11 +59,6 @@ namespace SimpleJSON
 		public static implicit operator string(JSONNode d)
 		{
 			return d == null ? null : d.Value;
-		}
-
-		public static implicit operator JSONNode(string s)
-		{
-			return new JSONData(s);
 		}
 
 		public static string Escape(string aText)
@@ -213,39 +206,23 @@ namespace SimpleJSON
 	}
 
 	/// <summary>
-	/// Stands for a missing entry: reads give empty values, and a write puts a node in its place.
+	/// Stands for a missing entry of the node it was read from: reads under it give empty values.
 	/// </summary>
 	public class JSONLazyCreator : JSONNode
 	{
-		private JSONNode m_Node;
-		private string m_Key;
-
 		public JSONLazyCreator(JSONNode aNode)
 		{
-			m_Node = aNode;
 		}
 
 		public JSONLazyCreator(JSONNode aNode, string aKey)
 		{
-			m_Node = aNode;
-			m_Key = aKey;
 		}
 
-		public override JSONNode this[int aIndex] { get { return new JSONLazyCreator(this); } set { Set(new JSONArray())[aIndex] = value; } }
+		public override JSONNode this[int aIndex] { get { return new JSONLazyCreator(this); } }
 
-		public override JSONNode this[string aKey] { get { return new JSONLazyCreator(this, aKey); } set { Set(new JSONClass())[aKey] = value; } }
+		public override JSONNode this[string aKey] { get { return new JSONLazyCreator(this, aKey); } }
 
-		public override string Value { get { return null; } set { Set(new JSONData(value)); } }
-
-		private JSONNode Set(JSONNode aVal)
-		{
-			if (m_Key == null)
-				m_Node.Add(aVal);
-			else
-				m_Node.Add(m_Key, aVal);
-			m_Node = null;
-			return aVal;
-		}
+		public override string Value { get { return null; } }
 
 		public override string ToString()
 		{
