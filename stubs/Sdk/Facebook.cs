@@ -1,7 +1,8 @@
 // Stand-in for the Facebook SDK for Unity and its sign-in and graph service (not the SDK itself):
-// the members the game calls, answered from in-memory data for a local player.
+// the members the game calls, answered for a local player from data kept in the data folder.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 using UnityEngine;
@@ -50,16 +51,41 @@ namespace Facebook.Unity
 	}
 
 	/// <summary>The service behind the stand-in: the local player, friends and posted scores.</summary>
+	/// <remarks>What the real service keeps between starts (the player's posted score, the friends who
+	/// play with their scores, the invitable friends) is kept in facebook.json in the data folder, read
+	/// at the first request and written when a score is posted. FACEBOOK_OFFLINE=1 makes shares, app
+	/// requests and score posts fail.</remarks>
 	public static class FacebookService
 	{
 		public const string PlayerId = "1";
 		public const string PlayerName = "Player";
 		public static bool loginFails;
-		public static bool requestsFail;
-		/// <summary>Friends who play (id, name, score); none unless a test adds some.</summary>
-		public static List<(string id, string name, int score)> friends = new List<(string, string, int)>();
-		public static List<(string id, string name)> invitableFriends = new List<(string, string)>();
-		public static int? playerScore;
+		public static bool requestsFail = Environment.GetEnvironmentVariable("FACEBOOK_OFFLINE") == "1";
+
+		public class Friend { public string id, name; public int score; }
+		class Store { public int? playerScore; public List<Friend> friends = new(); public List<Friend> invitableFriends = new(); }
+		static Store store;
+		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "facebook.json"); } }
+
+		static Store Stored
+		{
+			get
+			{
+				if (store == null)
+					store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath), options) : new Store();
+				return store;
+			}
+		}
+
+		public static List<Friend> friends { get { return Stored.friends; } }
+		public static List<Friend> invitableFriends { get { return Stored.invitableFriends; } }
+		public static int? playerScore
+		{
+			get { return Stored.playerScore; }
+			set { Stored.playerScore = value; File.WriteAllText(FilePath, JsonSerializer.Serialize(Stored, options)); }
+		}
 
 		internal static string Data(IEnumerable<object> items)
 		{

@@ -1,3 +1,4 @@
+using System.IO;
 using Facebook.Unity;
 using GooglePlayGames;
 using UnityApp.Foundation;
@@ -45,18 +46,26 @@ public class ShareTests : GameTest
 
 public class FacebookTests : GameTest
 {
-    void Connect()
+    /// <summary>Starts with the service's file holding a friend and, when given, the player's posted score.</summary>
+    void Connect(string playerScore = "10")
     {
+        Directory.CreateDirectory(dataPath);
+        File.WriteAllText(Path.Combine(dataPath, "facebook.json"),
+            "{\"playerScore\": " + playerScore + ", \"friends\": [{\"id\": \"2\", \"name\": \"Ann\", \"score\": 5}]}");
         Start();
-        FacebookService.playerScore = 10;
-        FacebookService.friends.Add(("2", "Ann", 5));
     }
 
     [Fact]
-    public void ConnectingShowsTheFriendsScoresWithThePlayersRow()
+    public void ConnectingShowsTheFriendsScoresWithThePlayersRowPostedBeforeARestart()
     {
-        Connect();
+        Connect("null");
         string screen = Run("press fb-connect", "wait 1.5");
+        Assert.Contains("Rank: 1\n  Name: Ann", screen);
+        Assert.DoesNotContain("Name: You", screen);
+        FBActionHandler.Instance.SendScore(10);
+
+        Start();
+        screen = Run("press fb-connect", "wait 1.5");
         Assert.Contains("Rank: 1\n  Name: You\n  FriendScore: Score    10", screen);
         Assert.Contains("Rank: 2\n  Name: Ann\n  FriendScore: Score    5", screen);
         Assert.DoesNotContain("fb-connect", screen);
