@@ -416,8 +416,8 @@ public class FBActionHandler : MonoBehaviour
             playerDataList.Add(tempPlayer);
             scorePresent[myID] = tempPlayer;
 
-            // Pictures are cached by id across reloads; a cached id reuses its sprite and does not
-            // increment counter.
+            // Pictures are cached by id across reloads; a cached id reuses its sprite and counts at
+            // once.
             if (!spriteList.ContainsKey(myID))
             {
                 FB.API(Util.GetPictureURL(myID), Facebook.Unity.HttpMethod.GET, delegate (IGraphResult pictureResult) {
@@ -428,7 +428,7 @@ public class FBActionHandler : MonoBehaviour
                     {
                         // The first 128x128 pixels are used with a bottom-left pivot; a smaller
                         // texture would not fit this rect.
-                        spriteList.Add(myID, Sprite.Create(pictureResult.Texture, new Rect(0, 0, 128, 128), new Vector2(0, 0)));
+                        spriteList[myID] = Sprite.Create(pictureResult.Texture, new Rect(0, 0, 128, 128), new Vector2(0, 0));
                         tempPlayer.profilePic = spriteList[myID];
                     }
 
@@ -445,7 +445,14 @@ public class FBActionHandler : MonoBehaviour
             else
             {
                 tempPlayer.profilePic = spriteList[myID];
+                counter++;
             }
+        }
+
+        // With every picture cached, no download callback is left to raise the loaded event.
+        if (counter == UserCount)
+        {
+            FireFBEvent(FB_EVENTS.FRIENDLIST_LOADED);
         }
     }
 
@@ -490,7 +497,7 @@ public class FBActionHandler : MonoBehaviour
                     }
                     else
                     {
-                        spriteList.Add(myID, Sprite.Create(pictureResult.Texture, new Rect(0, 0, 128, 128), new Vector2(0, 0)));
+                        spriteList[myID] = Sprite.Create(pictureResult.Texture, new Rect(0, 0, 128, 128), new Vector2(0, 0));
                         tempPlayer.profilePic = spriteList[myID];
                     }
 
@@ -504,6 +511,7 @@ public class FBActionHandler : MonoBehaviour
             else
             {
                 tempPlayer.profilePic = spriteList[myID];
+                counter++;
             }
 
             if (myID == FBManager.Instance.ID)

@@ -87,9 +87,10 @@ using UnityEngine.UI;
         public void OnClickCloseButton()
         {
             // With closeTransition on, a second tap during the fade-out is ignored because close
-            // is already set.
+            // is already set. A close during the fade-in stops the fade-in and fades out from full.
             if (!close && closeTransition)
             {
+                show = false;
                 counter = fadeDelay;
                 enabled = true;
                 close = true;

@@ -40,7 +40,6 @@ public class Gameplay : MonoBehaviour
 						}
 						else if (!hud.godMode.isOn)
 						{
-							cell.MarkAsRight(CellInfoManager.Instance, null);
 							GameManager.End(true);
 						}						
 					}

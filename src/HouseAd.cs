@@ -165,7 +165,7 @@ public sealed class HouseAd : MonoBehaviour
 
     public static bool IsRemoteJsonLoaded => self.isRemoteJsonLoaded;
 
-    public static bool IsPreloadedJsonLoaded => self.isRemoteJsonLoaded;
+    public static bool IsPreloadedJsonLoaded => self.preloadedHouseAds != null;
 
     public static string RemoteJson => remoteJson;
 
@@ -319,7 +319,7 @@ public sealed class HouseAd : MonoBehaviour
                     _allPerfectHouseAdInfo++;
                 }
 
-                if (!houseAds[i].isBroken && houseAds[i].featured)
+                if (!houseAds[i].featuredAdInfo.isBroken && houseAds[i].featured)
                 {
                     allPerfectFeaturedAdInfo[_allPerfectFeaturedAdInfo] = houseAds[i];
                     _allPerfectFeaturedAdInfo++;
@@ -374,10 +374,11 @@ public sealed class HouseAd : MonoBehaviour
         }
         else
         {
+            Texture2D texture = www.texture;
             if (type == HouseAdType.HouseAd)
             {
                 totalPerfectHouseAd++;
-                houseAds[adIndex].texture = www.texture;
+                houseAds[adIndex].texture = texture;
                 houseAds[adIndex].isBroken = false;
                 houseAds[adIndex].loadedFromRemote = true;
                 houseAds[adIndex].loadedFromDisc = false;
@@ -388,14 +389,14 @@ public sealed class HouseAd : MonoBehaviour
             else if (type == HouseAdType.FeaturedAd)
             {
                 totalPerfectFeaturedAd++;
-                houseAds[adIndex].featuredAdInfo.texture = www.texture;
+                houseAds[adIndex].featuredAdInfo.texture = texture;
                 houseAds[adIndex].featuredAdInfo.texture.wrapMode = TextureWrapMode.Mirror;
                 houseAds[adIndex].featuredAdInfo.isBroken = false;
                 houseAds[adIndex].featured = true;
             }
 
             DeleteFromDisc(storePath);
-            SaveToDisc(storePath, www.texture);
+            SaveToDisc(storePath, texture);
 
             if (debug) Debug.Log("HOUSE AD : DOWNLOADING COMPLETE (" + _buildId.ToUpper() + ")");
         }
@@ -408,10 +409,10 @@ public sealed class HouseAd : MonoBehaviour
             var data = File.ReadAllBytes(path);
 
             var texture = new Texture2D(1, 1);
-            texture.LoadImage(data);
+            bool loaded = texture.LoadImage(data);
             texture.wrapMode = TextureWrapMode.Mirror;
 
-            if (texture == null)
+            if (!loaded)
             {
                 if (type == HouseAdType.HouseAd)
                 {
@@ -505,7 +506,9 @@ public sealed class HouseAd : MonoBehaviour
                     }
                 }
 
-                featuredAdInfo = GetRandomFeaturedAdInternal(self.randomFeaturedAds);
+                featuredAdInfo = self.randomFeaturedAds.Count > 0
+                    ? GetRandomFeaturedAdInternal(self.randomFeaturedAds)
+                    : GetRandomFeaturedAdInternal(featuredAds);
             }
             else
             {
@@ -755,8 +758,11 @@ public struct HouseAdInfo
 
     public string GetPlatformBasedUrl()
     {
-
+#if UNITY_IOS
+        return url.ios;
+#else
         return url.android;
+#endif
 
     }
 

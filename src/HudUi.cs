@@ -210,9 +210,11 @@ public class HudUi : UiView {
 	}
 	
 	/// <summary>
-	/// Needs at least as many indicators as right cells, or indexing throws.
+	/// Needs at least as many indicators as right cells, or indexing throws. Hands of an earlier
+	/// round are hidden first.
 	/// </summary>
 	public void SetIndicators(List<Cell> cells) {
+		HideAllIndicators();
 		for (int i = 0; i < cells.Count; i++) {
 			indicators[i].gameObject.SetActive(true);
 			// The hand sits 0.5 units below its cell.

@@ -65,9 +65,12 @@ public class ModalBox : MonoBehaviour {
 
 			if (options.timeToClose > 0) {
 				modalTimer.Set(timer, options.timeToClose, RunNegativeButtonAction);
-				// The countdown starts only after the open animation ends, and on timeout it takes
-				// the negative-button path.
-				Animate(startScale, middleScale, endScale, modalAnimationSpeed, () => modalTimer.Run());
+				// The countdown starts only after the open animation ends, unless the dialog was
+				// closed meanwhile, and on timeout it takes the negative-button path.
+				Animate(startScale, middleScale, endScale, modalAnimationSpeed, () => {
+					if (isActive)
+						modalTimer.Run();
+				});
 			} else {
 				Animate(startScale, middleScale, endScale, modalAnimationSpeed);
 			}
@@ -124,8 +127,12 @@ public class ModalBox : MonoBehaviour {
 			isActive = false;
 			modalTimer.Stop();
 			Animate(endScale, middleScale, startScale, modalAnimationSpeed, () => {
-				modal.SetActive(false);
-				modalBox.gameObject.SetActive(false);
+				// A dialog shown during the animation (after ModalManager.DisplayLoader hid this
+				// one) stays.
+				if (!isActive) {
+					modal.SetActive(false);
+					modalBox.gameObject.SetActive(false);
+				}
 				if (callback != null)
 					callback();
 			});
@@ -168,6 +175,8 @@ public class ModalBox : MonoBehaviour {
 					timerIcon.gameObject.SetActive(true);
 				}
 				timerIcon.sprite = regularIcon.sprite = modalIcon.sprite;
+			} else {
+				regularIcon.transform.parent.gameObject.SetActive(false);
 			}
 		} else {
 			regularIcon.transform.parent.gameObject.SetActive(false);

@@ -84,11 +84,12 @@ public class ModalManager : Singleton<ModalManager> {
 	}
 
 	public static void DisplayLoader (bool show = true) {
-		// Hiding acts only when something is open. It hides the dialog box at once, with no close
-		// animation.
+		// Hiding acts only when something is open. It hides the dialog box at once and closes an
+		// open dialog, so its timer stops and a later dialog can show.
 		if (self._isOpen && !show) {
 			self.SetActive(false);
 			self.loaderBox.SetActive(false);
+			self.modalBox.Close();
 			self.modalBox.gameObject.SetActive(false);
 		} else if (!self._isOpen) {
 			if (show) {

@@ -41,13 +41,12 @@ public class ProgressBar : MonoBehaviour {
 			} else {
 				timeCounter = 0;
 				startCounter = false;
+				fillAmount = 0;
+				// Disabled before endAction, so a restart from endAction keeps the bar running.
+				enabled = false;
 				if (endAction != null) {
 					endAction ();
 				}
-				fillAmount = 0;
-				// This runs after endAction, so the bar ends disabled even if endAction restarted
-				// it.
-				enabled = false;
 			}
 
 			fillImage.fillAmount = fillAmount;

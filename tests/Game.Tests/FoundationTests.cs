@@ -29,12 +29,18 @@ public class FoundationTests : GameTest
         bool ran = false;
         ModalManager.DisplayOKModal("OK", "Title", "Body", ModalIconName.Failed, () => ran = true);
         Assert.Contains("dialog-positive", Run("wait 0.2"));
-        Assert.Equal(Vector3.one, GameObject.Find("Dialog").transform.localScale);
+        Assert.Equal(Vector3.one, GameObject.Find("ModalBox").transform.localScale);
 
         string screen = Run("press dialog-positive", "wait 0.3");
         Assert.True(ran);
         Assert.False(ModalManager.isOpen);
         Assert.DoesNotContain("dialog-positive", screen);
+
+        ModalManager.DisplayOKModal("OK", "First", "Body", ModalIconName.Failed);
+        Run("wait 0.2");
+        ModalManager.DisplayLoader(false);
+        ModalManager.DisplayOKModal("OK", "Second", "Body", ModalIconName.None);
+        Assert.Contains("DialogTitle: Second", Run("wait 0.2"));
     }
 
     [Fact]

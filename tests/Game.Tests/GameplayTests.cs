@@ -18,8 +18,10 @@ public class GameplayTests : GameTest
 
         screen = Run("wait 1.5");
         Assert.DoesNotContain("(tapped)", screen);
-        Tap(WrongCell());
+        Cell wrong = WrongCell();
+        Tap(wrong);
         Assert.True(GameManager.isEnd);
+        Assert.False(wrong.used);
         Run("wait 0.2");
         Assert.All(RightCells(), c => Assert.True(c.transform.localScale.x > 1.05f));
         screen = Run("wait 3");

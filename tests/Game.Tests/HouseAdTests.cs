@@ -71,12 +71,14 @@ public class HouseAdTests : GameTest
     [Fact]
     public void ABrokenImageLeavesItsAdOutAndAServerDownKeepsThePreloadedAds()
     {
-        Serve(100, ("one", true, false), ("two", true, true));
+        Serve(100, ("one", true, false), ("two", true, true), ("three", true, false));
+        File.Delete(Path.Combine(folder, "images", "three.png"));
         Start();
         Run("wait 121");
         Assert.True(HouseAd.isReady);
         Assert.Equal(1, HouseAd.GetTotalPerfectHouseAd());
-        Assert.Single(HouseAd.allPerfectFeaturedAd);
+        Assert.Equal(2, HouseAd.allPerfectFeaturedAd.Length);
+        Assert.All(HouseAd.allPerfectFeaturedAd, ad => Assert.NotNull(ad.featuredAdInfo.texture));
 
         server.Dispose();
         Start();
@@ -125,6 +127,10 @@ public class HouseAdTests : GameTest
             last = next;
         }
         Assert.False(HouseAd.GetRandomFeaturedAd(new HouseAdInfo[0], out last));
+
+        var sameUpdate = new[] { new HouseAdInfo { updated = 5 }, new HouseAdInfo { updated = 5 } };
+        HouseAd.GetRandomFeaturedAd(sameUpdate, out last);
+        Assert.True(HouseAd.GetRandomFeaturedAd(sameUpdate, out last));
     }
 
     public override void Dispose()

@@ -98,7 +98,10 @@ public class FacebookTests : GameTest
         Assert.DoesNotContain("Rank:", screen);
         Assert.Contains("fb-connect", screen);
 
+        bool loaded = false;
+        FBActionHandler.fbEventHandler += e => loaded |= e == FB_EVENTS.FRIENDLIST_LOADED;
         Run("press fb-connect", "wait 1.5");
+        Assert.True(loaded);
         Assert.True(FBUI.IsOpen());
         screen = Run("back", "wait 0.5");
         Assert.False(FBUI.IsOpen());
@@ -171,8 +174,11 @@ public class StoreAndServiceTests : GameTest
     {
         Start();
         Assert.True(Social.localUser.authenticated);
+        bool busy = false;
+        GameCenterManager.OnBusy += b => busy = b;
         Social.ReportScore(12, "leaderboard_best_score", null);
         Assert.Contains("leaderboard_best_score: 12", Run("press leaderboard", "wait 0.2"));
+        Assert.False(busy);
         PlayGamesPlatform.Instance.SignOut();
         string output = Run("press achievements", "wait 0.2");
         Assert.Contains("[play games] sign-in succeeded", output);

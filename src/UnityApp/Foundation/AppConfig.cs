@@ -140,7 +140,7 @@ namespace UnityApp.Foundation
                 Directory.CreateDirectory(path);
             }
 
-            path = path + filename;
+            path = Path.Combine(path, filename);
             File.WriteAllText(path, contents);
         }
     }

@@ -12,8 +12,7 @@ namespace UnityApp.Foundation
         private const string AUTO_AUTH = "auto_auth";
 
         /// <summary>
-        /// Raised with true when an operation starts and false when it ends; paths that return
-        /// early may leave it unpaired.
+        /// Raised with true when an operation starts and false when it ends.
         /// </summary>
         public static System.Action<bool> OnBusy = delegate {
         };
@@ -92,7 +91,7 @@ namespace UnityApp.Foundation
         }
 
         /// <summary>
-        /// Nothing happens when already signed in: the callback is not invoked and the completion
+        /// When already signed in, only busy ends: the callback is not invoked and the completion
         /// events do not fire.
         /// </summary>
         public static void Authenticate (System.Action<bool> callback = null)
@@ -108,6 +107,8 @@ namespace UnityApp.Foundation
                     OnBusy (false);
                     OnCompleteAuth (success);
                 });
+            } else {
+                OnBusy (false);
             }
         }
 
@@ -116,8 +117,8 @@ namespace UnityApp.Foundation
             OnBusy (true);
             if (UnityEngine.Social.localUser.authenticated) {
                 GooglePlayGames.PlayGamesPlatform.Instance.SignOut ();
-                OnBusy (false);
             }
+            OnBusy (false);
         }
 
         public static void ShowLeaderboardUi (System.Action<bool> callback = null)
@@ -128,6 +129,7 @@ namespace UnityApp.Foundation
                 if (callback != null) {
                     callback (true);
                 }
+                OnBusy (false);
             } else {
                 Authenticate ((bool success) => {
                     if (success) {
@@ -149,6 +151,7 @@ namespace UnityApp.Foundation
                 if (callback != null) {
                     callback (true);
                 }
+                OnBusy (false);
             } else {
                 Authenticate ((bool success) => {
                     if (success) {

@@ -92,23 +92,29 @@ namespace UnityApp.Foundation
 
         /// <summary>
         /// Sets the pending flag for the whole capture so ShareScreen rejects new requests until
-        /// the end action has run.
+        /// the end action has run, or has thrown.
         /// </summary>
         private static IEnumerator ITakeScreenShot (Rect rect, Action endAction = null)
         {
             hasImageShareProcessPending = true;
-            // ReadPixels reads the frame buffer, which is only complete once rendering for the
-            // frame has finished.
-            yield return new WaitForEndOfFrame ();
-            // Fractional sizes are truncated, and ReadPixels copies to the texture's origin.
-            screenShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);
-            screenShot.ReadPixels(rect, 0, 0);
-            screenShot.wrapMode = TextureWrapMode.Clamp;
-            // Apply uploads the read pixels; the PNG is encoded from the CPU copy.
-            screenShot.Apply();
-            if (endAction != null)
-                endAction ();
-            hasImageShareProcessPending = false;
+            try
+            {
+                // ReadPixels reads the frame buffer, which is only complete once rendering for the
+                // frame has finished.
+                yield return new WaitForEndOfFrame ();
+                // Fractional sizes are truncated, and ReadPixels copies to the texture's origin.
+                screenShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);
+                screenShot.ReadPixels(rect, 0, 0);
+                screenShot.wrapMode = TextureWrapMode.Clamp;
+                // Apply uploads the read pixels; the PNG is encoded from the CPU copy.
+                screenShot.Apply();
+                if (endAction != null)
+                    endAction ();
+            }
+            finally
+            {
+                hasImageShareProcessPending = false;
+            }
         }
 
         #region iOS
@@ -132,8 +138,8 @@ namespace UnityApp.Foundation
         public static void ClearConsole ()
         {
             System.Type logEntries = System.Type.GetType ("UnityEditorInternal.LogEntries,UnityEditor.dll");
-            MethodInfo clear = logEntries.GetMethod ("Clear", BindingFlags.Static | BindingFlags.Public);
-            clear.Invoke (null, null);
+            MethodInfo clear = logEntries?.GetMethod ("Clear", BindingFlags.Static | BindingFlags.Public);
+            clear?.Invoke (null, null);
         }
         #endregion
 
@@ -141,8 +147,10 @@ namespace UnityApp.Foundation
 
         public static bool HasPermission(AndroidPermission permission)
         {
-            AndroidJavaClass jc = new AndroidJavaClass(unityPackage + "Permission");
-            return jc.CallStatic<bool>("hasPermission", GetPermissionString(permission));
+            using (AndroidJavaClass jc = new AndroidJavaClass(unityPackage + "Permission"))
+            {
+                return jc.CallStatic<bool>("hasPermission", GetPermissionString(permission));
+            }
         }
 
         /// <summary>
@@ -152,19 +160,23 @@ namespace UnityApp.Foundation
         public static void RequestPremission (AndroidPermission permission, Action<string> grantedCallback = null, Action<string> deniedOnceCallback = null, Action<string> deniedForeverCallback = null)
         {
             SetPermissionCallback (grantedCallback, deniedOnceCallback, deniedForeverCallback);
-            AndroidJavaClass jc = new AndroidJavaClass(unityPackage + "Permission");
-            jc.CallStatic ("requestPermission", 
-                GetPermissionString (permission),
-                "app", 
-                "OnAndroidPermissionGranted", 
-                "OnAndroidPermissionDeniedOnce", 
-                "OnAndroidPermissionDeniedForever");
+            using (AndroidJavaClass jc = new AndroidJavaClass(unityPackage + "Permission"))
+            {
+                jc.CallStatic ("requestPermission", 
+                    GetPermissionString (permission),
+                    "app", 
+                    "OnAndroidPermissionGranted", 
+                    "OnAndroidPermissionDeniedOnce", 
+                    "OnAndroidPermissionDeniedForever");
+            }
         }
 
         public static bool HasPermissionDeniedForever(AndroidPermission permission)
         {
-            AndroidJavaClass jc = new AndroidJavaClass(unityPackage + "Permission");
-            return jc.CallStatic<bool>("hasPermissionDeniedForever", GetPermissionString(permission));
+            using (AndroidJavaClass jc = new AndroidJavaClass(unityPackage + "Permission"))
+            {
+                return jc.CallStatic<bool>("hasPermissionDeniedForever", GetPermissionString(permission));
+            }
         }
 
         private static void SetPermissionCallback(Action<string> grantedCallback = null, Action<string> deniedOnceCallback = null, Action<string> deniedForeverCallback = null)
@@ -204,8 +216,10 @@ namespace UnityApp.Foundation
         {
             OnAndroidAlertDialogPositiveCallback = positiveCallback;
             OnAndroidAlertDialogNegativeCallback = negativeCallback;
-            AndroidJavaClass jc = new AndroidJavaClass (unityPackage + "AlertBox");
-            jc.CallStatic ("showAlertDialog", "app", title, message, positiveButtonString, "OnClickedAndroidAlertDialogPositiveButton", negativeButtonString, "OnClickedAndroidAlertDialogNegativeButton");
+            using (AndroidJavaClass jc = new AndroidJavaClass (unityPackage + "AlertBox"))
+            {
+                jc.CallStatic ("showAlertDialog", "app", title, message, positiveButtonString, "OnClickedAndroidAlertDialogPositiveButton", negativeButtonString, "OnClickedAndroidAlertDialogNegativeButton");
+            }
         }
 
         public static void RaiseOnAndroidAlertDialogNegativeCallback ()
@@ -226,9 +240,11 @@ namespace UnityApp.Foundation
 
         public static bool IsAndroidAppInstalled (string packageName)
         {
-            AndroidJavaClass jc = new AndroidJavaClass (unityPackage + "AppInstall");
-            bool installed = jc.CallStatic<bool> ("isAppInstalled", packageName);
-            return installed;
+            using (AndroidJavaClass jc = new AndroidJavaClass (unityPackage + "AppInstall"))
+            {
+                bool installed = jc.CallStatic<bool> ("isAppInstalled", packageName);
+                return installed;
+            }
         }
 
         #endregion
@@ -247,11 +263,13 @@ namespace UnityApp.Foundation
         /// </summary>
         public static bool IsConnectedToInternet()
         {
-            AndroidJavaClass jc = new AndroidJavaClass(unityPackage + "NetworkChangeReceiver");
-            AndroidJavaClass jcUP = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jcUP.GetStatic<AndroidJavaObject> ("currentActivity");
-            bool isConnected = jc.CallStatic<bool> ("getConnectivityStatus", jo);
-            return isConnected;
+            using (AndroidJavaClass jc = new AndroidJavaClass(unityPackage + "NetworkChangeReceiver"))
+            using (AndroidJavaClass jcUP = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject jo = jcUP.GetStatic<AndroidJavaObject> ("currentActivity"))
+            {
+                bool isConnected = jc.CallStatic<bool> ("getConnectivityStatus", jo);
+                return isConnected;
+            }
         }
 
         public static void RaiseOnAndroidNetworkStateChangeCallback (bool isConnectedToInternet)

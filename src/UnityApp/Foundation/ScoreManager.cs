@@ -177,11 +177,15 @@ namespace UnityApp.Foundation
 		}
 
 		/// <summary>
-		/// Data loads only once per process, so a key set after the first load does not reload, and
-		/// SaveScores then writes the loaded data under the new key.
+		/// A new key saves the data of the old one and makes the next LoadScores read the new key's.
 		/// </summary>
 		public static void SetKey(string key, bool loadScoreData = true)
 		{
+			if (key != selectedKey)
+			{
+				SaveScores();
+				scoreDataWasLoaded = false;
+			}
 			selectedKey = key;
 
 			if (loadScoreData)
@@ -431,6 +435,7 @@ namespace UnityApp.Foundation
 				if (!isBestScoreWasExceeded)
 				{
 					isBestScoreWasExceeded = true;
+					_scoreData.oldBestScore = _scoreData.bestScore;
 					exceededBestScore(currentScore);
 				}
 				_scoreData.bestScore = currentScore;
